@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using System.Drawing;
 using System.Windows.Forms;
-using WMPLib;
 using Microsoft.Win32;
 using System.Diagnostics;
 
