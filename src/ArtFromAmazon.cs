@@ -59,9 +59,9 @@ namespace tordeRio
         public static bool GetArtFromAmazon(string artist, string album)
         {
             // The file name is built from artist, "~" and album, then passed through
-            // gb.FileNameSafe, so artist and album values that map to the same safe name share one
+            // CoverHelpers.FileNameSafe, so artist and album values that map to the same safe name share one
             // cover file.
-            string albumartLocation = Application.StartupPath + @"\Images\" + gb.FileNameSafe(artist + "~" + album + ".jpg");
+            string albumartLocation = Application.StartupPath + @"\Images\" + CoverHelpers.FileNameSafe(artist + "~" + album + ".jpg");
             if (!File.Exists(albumartLocation))
             {
 
@@ -70,7 +70,7 @@ namespace tordeRio
                 try
                 {
                     KeywordReq.devtag = "YOUR_AMAZON_DEVTAG";
-                    KeywordReq.keyword = gb.toUTF8(artist) + " " + gb.toUTF8(album);
+                    KeywordReq.keyword = CoverHelpers.toUTF8(artist) + " " + CoverHelpers.toUTF8(album);
                     KeywordReq.mode = "Popular Music";
                     KeywordReq.type = "lite";
 
@@ -126,14 +126,14 @@ namespace tordeRio
 
         /// <summary>
         /// Treats a picture 10 pixels wide or narrower as a placeholder, deletes it and returns
-        /// false. A file that is not a readable image makes the Bitmap constructor throw instead,
+        /// false. A file that is not a readable image makes reading it throw instead,
         /// which callers catch.
         /// </summary>
         private static bool checkImage(string imageLocation)
         {
             // The bitmap is disposed before File.Delete because GDI+ keeps the file locked while
             // the Bitmap is open.
-            Bitmap bitmap = new Bitmap(imageLocation);
+            Bitmap bitmap = (Bitmap) CoverHelpers.GetImageFromFile(imageLocation);
             if (bitmap.Width > 10)
             {
                 bitmap.Dispose();
@@ -150,7 +150,7 @@ namespace tordeRio
 
 
         /// <summary>
-        /// Adds one entry of {file name, first artist, product name} to gb.alTempPicFound for each
+        /// Adds one entry of {file name, first artist, product name} to CoverHelpers.alTempPicFound for each
         /// accepted image. The artist search runs first, then the album search, and both share the
         /// running file counter total.
         /// </summary>
@@ -171,7 +171,7 @@ namespace tordeRio
                 KeywordReq.devtag = "YOUR_AMAZON_DEVTAG";
                 KeywordReq.mode = "Popular Music";
                 KeywordReq.type = "lite";
-				KeywordReq.keyword=gb.toUTF8(sArtist);
+				KeywordReq.keyword=CoverHelpers.toUTF8(sArtist);
 				try
 				{
 					pi = amazonSearchService.KeywordSearchRequest(KeywordReq);
@@ -209,14 +209,14 @@ namespace tordeRio
 						WebClient c = new WebClient();
 						try
 						{
-							string strArtistAlbumLargeJpeg = albumartLocationTemp + gb.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg");
+							string strArtistAlbumLargeJpeg = albumartLocationTemp + CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg");
 
 							// A temp file left over from an earlier run under the current counter
 							// value is reused instead of being downloaded again.
 							if (File.Exists( strArtistAlbumLargeJpeg) && checkImage(strArtistAlbumLargeJpeg))
 							{
-								string[] foundPix = {gb.FileNameSafe(artist+"~" + album+"~" + total.ToString()+".jpg"),pi.Details[i].Artists[0],pi.Details[i].ProductName};
-                                gb.alTempPicFound.Add(foundPix);
+								string[] foundPix = {CoverHelpers.FileNameSafe(artist+"~" + album+"~" + total.ToString()+".jpg"),pi.Details[i].Artists[0],pi.Details[i].ProductName};
+                                CoverHelpers.alTempPicFound.Add(foundPix);
 								total++;
 								result=true;
 							}
@@ -230,9 +230,9 @@ namespace tordeRio
 
 								if (checkImage(strArtistAlbumLargeJpeg))
                                 {
-                                    string[] foundPix = { gb.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
+                                    string[] foundPix = { CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
 
-                                    gb.alTempPicFound.Add(foundPix);
+                                    CoverHelpers.alTempPicFound.Add(foundPix);
                                     total++;
                                     result = true;
 								}
@@ -243,9 +243,9 @@ namespace tordeRio
 								c.DownloadFile(pi.Details[i].ImageUrlMedium, strArtistAlbumLargeJpeg);
 								if (checkImage(strArtistAlbumLargeJpeg))
 								{
-                                    string[] foundPix = { gb.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
+                                    string[] foundPix = { CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
 
-                                    gb.alTempPicFound.Add(foundPix);
+                                    CoverHelpers.alTempPicFound.Add(foundPix);
                                     total++;
                                     result = true;
                                 }
@@ -257,9 +257,9 @@ namespace tordeRio
 								c.DownloadFile(pi.Details[i].ImageUrlSmall, strArtistAlbumLargeJpeg);
 								if (checkImage(strArtistAlbumLargeJpeg))
 								{
-                                    string[] foundPix = { gb.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
+                                    string[] foundPix = { CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
 
-                                    gb.alTempPicFound.Add(foundPix);
+                                    CoverHelpers.alTempPicFound.Add(foundPix);
 
                                     total++;
                                     result = true;
@@ -287,7 +287,7 @@ namespace tordeRio
                 KeywordReq.devtag = "YOUR_AMAZON_DEVTAG";
                 KeywordReq.mode = "Popular Music";
                 KeywordReq.type = "lite";
-				KeywordReq.keyword=gb.toUTF8(sAlbum);
+				KeywordReq.keyword=CoverHelpers.toUTF8(sAlbum);
                 try
 				{
 					pi = amazonSearchService.KeywordSearchRequest(KeywordReq);
@@ -318,13 +318,13 @@ namespace tordeRio
 						WebClient c = new WebClient();
 						try
 						{
-							string strArtistAlbumLargeJpeg = albumartLocationTemp + gb.FileNameSafe(artist +"~"+ album+"~"+total.ToString()+".jpg");
+							string strArtistAlbumLargeJpeg = albumartLocationTemp + CoverHelpers.FileNameSafe(artist +"~"+ album+"~"+total.ToString()+".jpg");
 
 							if (File.Exists( strArtistAlbumLargeJpeg) && checkImage(strArtistAlbumLargeJpeg))
 							{
-                                string[] foundPix = { gb.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
+                                string[] foundPix = { CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
 
-                                gb.alTempPicFound.Add(foundPix);
+                                CoverHelpers.alTempPicFound.Add(foundPix);
                                 
                                 total++;
 								result=true;
@@ -336,9 +336,9 @@ namespace tordeRio
 
 								if (checkImage(strArtistAlbumLargeJpeg))
 								{
-                                    string[] foundPix = { gb.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
+                                    string[] foundPix = { CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
 
-                                    gb.alTempPicFound.Add(foundPix);
+                                    CoverHelpers.alTempPicFound.Add(foundPix);
 
 
                                     total++;
@@ -351,9 +351,9 @@ namespace tordeRio
 								c.DownloadFile(pi.Details[i].ImageUrlMedium, strArtistAlbumLargeJpeg);
 								if (checkImage(strArtistAlbumLargeJpeg))
 								{
-                                    string[] foundPix = { gb.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
+                                    string[] foundPix = { CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
 
-                                    gb.alTempPicFound.Add(foundPix);
+                                    CoverHelpers.alTempPicFound.Add(foundPix);
 
                                     total++;
                                     result = true;
@@ -366,9 +366,9 @@ namespace tordeRio
 								c.DownloadFile(pi.Details[i].ImageUrlSmall, strArtistAlbumLargeJpeg);
 								if (checkImage(strArtistAlbumLargeJpeg))
 								{
-                                    string[] foundPix = { gb.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
+                                    string[] foundPix = { CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
 
-                                    gb.alTempPicFound.Add(foundPix);
+                                    CoverHelpers.alTempPicFound.Add(foundPix);
 
 
                                     total++;
