@@ -12,10 +12,12 @@ namespace tordeRio.com.amazon.soap
 	[WebServiceBinding(Name = "AmazonSearchBinding", Namespace = "http://soap.amazon.com")]
 	public class AmazonSearchService : SoapHttpClientProtocol
 	{
+		// Read once, before the first client is made: under Mono, making one puts in System.Web's
+		// configuration system, which in a host such as the test host no longer finds this setting.
+		private static readonly string urlSetting = ConfigurationManager.AppSettings["tordeRio.com.amazon.soap.AmazonSearchService"];
+
 		public AmazonSearchService()
 		{
-			string urlSetting = ConfigurationManager.AppSettings["tordeRio.com.amazon.soap.AmazonSearchService"];
-
 			if (urlSetting != null)
 			{
 				this.Url = urlSetting;
