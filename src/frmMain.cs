@@ -131,13 +131,38 @@ namespace tordeRio
 		static void Main() 
 		{
 			Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(new ExceptionHandler().Application_ThreadException);
-			Application.Run(new frmMain());
+
+			// Under Mono, Application.Exit sends the end of the loop to the main window, which it
+			// has just destroyed: the loop runs without a main window, and closing this one ends it.
+			frmMain main = new frmMain();
+			main.Closed += new System.EventHandler(ExitOnClosed);
+			main.Show();
+			Application.Run();
+		}
+
+		private static void ExitOnClosed(object sender, System.EventArgs e)
+		{
+			Application.ExitThread();
 		}
 		#endregion
 
 		public static void ExitApplication()
 		{
 			Application.Exit();
+		}
+
+		/// <summary>
+		/// Under Mono, when the program is ended from within a dialog, the dialog's own loop takes
+		/// the end of the program's loop with it: ends the program again once the dialog is gone.
+		/// </summary>
+		private bool ExitedDuringDialog()
+		{
+			if (this.IsDisposed) 
+			{
+				ExitApplication();
+			}
+
+			return this.IsDisposed;
 		}
 
 		#region Load Albums
@@ -210,6 +235,11 @@ namespace tordeRio
 		{
 			new frmSelect().ShowDialog(this);
 
+			if (ExitedDuringDialog()) 
+			{
+				return;
+			}
+
 			// Select has flagged the albums in dtEJ itself.
 			bCoverSelected = false;
 
@@ -257,6 +287,11 @@ namespace tordeRio
 			}
 
 			select.ShowDialog(this);
+
+			if (ExitedDuringDialog()) 
+			{
+				return;
+			}
 
 			if (bCoverSelected) 
 			{
