@@ -38,6 +38,8 @@ public class JobTests : IDisposable
 	{
 		foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
 			form.Dispose();
+		foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+			form.Dispose();
 		File.Delete(InProgramFolder("Albums.txt"));
 		if (Directory.Exists(InProgramFolder("Images")))
 			Directory.Delete(InProgramFolder("Images"), true);
@@ -269,6 +271,10 @@ public class JobTests : IDisposable
 		}
 	}
 
+	/// <summary>
+	/// On a thread of its own, whose message queue no other test has left anything in and which
+	/// takes the end of the program's loop away with it.
+	/// </summary>
 	/// <summary>
 	/// On a thread of its own, whose message queue no other test has left anything in and which
 	/// takes the end of the program's loop away with it.
