@@ -131,8 +131,8 @@ namespace tordeRio
         /// </summary>
         private static bool checkImage(string imageLocation)
         {
-            // The bitmap is disposed before File.Delete because GDI+ keeps the file locked while
-            // the Bitmap is open.
+            // The bitmap is disposed either way; GetImageFromFile has already closed the file, so
+            // File.Delete can remove it.
             Bitmap bitmap = (Bitmap) CoverHelpers.GetImageFromFile(imageLocation);
             if (bitmap.Width > 10)
             {

@@ -117,13 +117,17 @@ namespace tordeRio
 	
 		public static Image GetImageFromFile(string filepath)
 		{
-			// FileMode.Open throws if the file does not exist.
-			FileStream fs = new FileStream(filepath, FileMode.Open);
+			// FileMode.Open throws if the file does not exist. The file is only read, and closed once
+			// its bytes are copied: GDI+ reads an image's stream for as long as the image lives.
+			FileStream fs = new FileStream(filepath, FileMode.Open, FileAccess.Read);
+			MemoryStream ms = new MemoryStream();
 			Image myImage;
 
-			myImage = Image.FromStream(fs);
+			fs.CopyTo(ms);
 			fs.Close();
 			fs = null;
+
+			myImage = Image.FromStream(ms);
 
 			return myImage;
 		}

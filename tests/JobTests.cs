@@ -241,7 +241,9 @@ public class JobTests : IDisposable
 			Assert.Equal(300, seen.picExistingArt.Image.Width);
 			seen.Close();
 		});
-		changeCover.PerformClick();
+		// A cover that another program holds open for reading is still shown.
+		using (File.OpenRead(InProgramFolder(@"Images\Nina Simone~Pastel Blues.jpg")))
+			changeCover.PerformClick();
 	}
 
 	[Fact]
