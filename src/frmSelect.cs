@@ -525,6 +525,12 @@ namespace tordeRio
 				// GetArtistFromTag and GetAlbumFromTag split names of this form.
 				string coverFile = CoverHelpers.FileNameSafe(lblArtist.Text + "~" + lblAlbum.Text + ".jpg");
 
+				// A cover selected earlier is hidden, and Windows copies over no hidden file.
+				if (File.Exists(Application.StartupPath + @"\Images\" + coverFile))
+				{
+					File.SetAttributes(Application.StartupPath + @"\Images\" + coverFile, FileAttributes.Normal);
+				}
+
 				File.Copy(Application.StartupPath + @"\Images\Temp\" + contextMenu1.SourceControl.Tag.ToString(), Application.StartupPath + @"\Images\" + coverFile, overwrite);
 
 				if (File.Exists(Application.StartupPath + @"\Images\" + coverFile))
