@@ -502,7 +502,7 @@ namespace tordeRio
 
 			if (thisArtist == "") 
 			{
-				strSQL = "Artist='" + SQLSafe(thisArtist) + "'";
+				strSQL = "Album='" + SQLSafe(thisAlbum) + "'";
 			} 
 			else if ((thisAlbum == "")) 
 			{
