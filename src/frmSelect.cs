@@ -603,7 +603,7 @@ namespace tordeRio
 
 		/// <summary>
 		/// Builds one tile per entry in alTempPicFound, where each entry is a string[3] of temp
-		/// file name, artist and album. Images of the previous tiles are disposed first.
+		/// file name, artist and album. The previous tiles and their images are disposed first.
 		/// </summary>
 		private void LoadTempPicPanel()
 		{
@@ -617,6 +617,8 @@ namespace tordeRio
 					{
 						picCovers[i].Image.Dispose();
 					}
+
+					picCovers[i].Dispose();
 				}
 			}
 
