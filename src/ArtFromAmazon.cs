@@ -271,9 +271,9 @@ namespace tordeRio
 						{
 							
 							Console.Error.WriteLine("An error occured while attempting to download images for Artist " + sArtist + "\nError:"+e2.Message);
-							// One failed download or image check ends the whole search, including
-							// the album pass, and returns whatever was collected so far.
-							return result;
+							// One failed download or image check skips this product: what it left
+							// under the current file name goes, and the next product takes that name.
+							File.Delete(albumartLocationTemp + CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"));
 						}
                     }
                 }
@@ -380,7 +380,7 @@ namespace tordeRio
 						catch(Exception e4)
 						{
 							Console.Error.WriteLine("An error occured while attempting to download images for Album " + sAlbum + "\nError:"+e4.Message);
-							return result;
+							File.Delete(albumartLocationTemp + CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"));
 						}
                     }
                 }
