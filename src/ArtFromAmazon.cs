@@ -198,9 +198,18 @@ namespace tordeRio
 					if(j>1)
 					{
                         // The first page reuses the response from the page-count request, and
-                        // later pages set the page field and search again.
+                        // later pages set the page field and search again. When one of them fails,
+                        // the images found so far are returned.
                         KeywordReq.page = Convert.ToString(j);
-                        pi = amazonSearchService.KeywordSearchRequest(KeywordReq);
+                        try
+                        {
+                            pi = amazonSearchService.KeywordSearchRequest(KeywordReq);
+                        }
+                        catch(Exception e5)
+                        {
+                            Console.Error.WriteLine("An error occured while attempting to download images for Artist " + sArtist + "\nError:"+e5.Message);
+                            return result;
+                        }
 				    }
                     for (int i = 0; i < pi.Details.Length; i++)
                     {
@@ -310,7 +319,15 @@ namespace tordeRio
 					if(j>1)
 					{
                         KeywordReq.page = Convert.ToString(j);
-                        pi = amazonSearchService.KeywordSearchRequest(KeywordReq);
+                        try
+                        {
+                            pi = amazonSearchService.KeywordSearchRequest(KeywordReq);
+                        }
+                        catch(Exception e6)
+                        {
+                            Console.Error.WriteLine("An error occured while attempting to download images for Album " + sAlbum + "\nError:"+e6.Message);
+                            return result;
+                        }
 				    }
                     for (int i = 0; i < pi.Details.Length; i++)
                     {
