@@ -148,15 +148,17 @@ namespace tordeRio
 				browser = key.GetValue(null).ToString().ToLower().Replace("\"", "");
 				if (!browser.EndsWith("exe"))
 					browser = browser.Substring(0, browser.LastIndexOf(".exe")+4);
-
-				if (key != null) 
-				{
-					key.Close();
-				}
 			} 
 			catch
 			{
 				MessageBox.Show("Could not open Browser!", "tordeRio", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			}
+			finally
+			{
+				if (key != null) 
+				{
+					key.Close();
+				}
 			}
 
 			return browser;
