@@ -171,7 +171,11 @@ namespace tordeRio
 			myProc.EnableRaisingEvents = false;
 			myProc.StartInfo.FileName = GetDefaultBrowser();
 			myProc.StartInfo.Arguments = "http://www.amazon.com/exec/obidos/redirect?tag=YOUR_ASSOCIATE_TAG";
-			myProc.Start();	
+			// Without a browser GetDefaultBrowser has warned already, and there is nothing to start.
+			if (myProc.StartInfo.FileName != string.Empty)
+			{
+				myProc.Start();	
+			}
 		}
 		#endregion
 
@@ -182,7 +186,10 @@ namespace tordeRio
 			myProc.EnableRaisingEvents = false;
 			myProc.StartInfo.FileName = GetDefaultBrowser();
 			myProc.StartInfo.Arguments = "http://www.torderio.com";
-			myProc.Start();	
+			if (myProc.StartInfo.FileName != string.Empty)
+			{
+				myProc.Start();	
+			}
 		}
 		#endregion
 
