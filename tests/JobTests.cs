@@ -70,7 +70,6 @@ public class JobTests : IDisposable
 		timer.Interval = 200;
 		timer.Tick += delegate
 		{
-			System.IO.File.AppendAllText("/tmp/dbg.txt", "tick " + Application.OpenForms.Count + " " + Application.OpenForms[Application.OpenForms.Count - 1].GetType() + " " + Thread.CurrentThread.ManagedThreadId + "\n");
 			Form dialog = Application.OpenForms[Application.OpenForms.Count - 1];
 			if (!dialog.Modal)
 				return;
@@ -273,10 +272,6 @@ public class JobTests : IDisposable
 		}
 	}
 
-	/// <summary>
-	/// On a thread of its own, whose message queue no other test has left anything in and which
-	/// takes the end of the program's loop away with it.
-	/// </summary>
 	/// <summary>
 	/// On a thread of its own, whose message queue no other test has left anything in and which
 	/// takes the end of the program's loop away with it.
