@@ -205,9 +205,9 @@ namespace tordeRio
                         {
                             pi = amazonSearchService.KeywordSearchRequest(KeywordReq);
                         }
-                        catch(Exception e5)
+                        catch(Exception ex)
                         {
-                            Console.Error.WriteLine("An error occured while attempting to download images for Artist " + sArtist + "\nError:"+e5.Message);
+                            Console.Error.WriteLine("An error occured while attempting to download images for Artist " + sArtist + "\nError:"+ex.Message);
                             return result;
                         }
 				    }
@@ -276,10 +276,10 @@ namespace tordeRio
 
 							}
 						}
-						catch(Exception e2)
+						catch(Exception ex)
 						{
 							
-							Console.Error.WriteLine("An error occured while attempting to download images for Artist " + sArtist + "\nError:"+e2.Message);
+							Console.Error.WriteLine("An error occured while attempting to download images for Artist " + sArtist + "\nError:"+ex.Message);
 							// One failed download or image check skips this product: what it left
 							// under the current file name goes, and the next product takes that name.
 							File.Delete(albumartLocationTemp + CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"));
@@ -304,13 +304,13 @@ namespace tordeRio
                     if (tPages > Int32.Parse(number) / 20)
                         tPages = Int32.Parse(number) / 20; 
 				}
-				catch(Exception e3)
+				catch(Exception ex)
 				{
 					// Suppresses the message box when the artist pass already found images.
 					if (result==false)
 					{
-						System.Windows.Forms.MessageBox.Show("An error occured while attempting to download images.\nError:"+e3.Message);
-						Console.Error.WriteLine ("An error occured while attempting to download images for Album " + sAlbum + "\nError:"+e3.Message);
+						System.Windows.Forms.MessageBox.Show("An error occured while attempting to download images.\nError:"+ex.Message);
+						Console.Error.WriteLine ("An error occured while attempting to download images for Album " + sAlbum + "\nError:"+ex.Message);
 					}
 					return result;
 				}
@@ -323,9 +323,9 @@ namespace tordeRio
                         {
                             pi = amazonSearchService.KeywordSearchRequest(KeywordReq);
                         }
-                        catch(Exception e6)
+                        catch(Exception ex)
                         {
-                            Console.Error.WriteLine("An error occured while attempting to download images for Album " + sAlbum + "\nError:"+e6.Message);
+                            Console.Error.WriteLine("An error occured while attempting to download images for Album " + sAlbum + "\nError:"+ex.Message);
                             return result;
                         }
 				    }
@@ -394,9 +394,9 @@ namespace tordeRio
 
 							}
 						}
-						catch(Exception e4)
+						catch(Exception ex)
 						{
-							Console.Error.WriteLine("An error occured while attempting to download images for Album " + sAlbum + "\nError:"+e4.Message);
+							Console.Error.WriteLine("An error occured while attempting to download images for Album " + sAlbum + "\nError:"+ex.Message);
 							File.Delete(albumartLocationTemp + CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"));
 						}
                     }
