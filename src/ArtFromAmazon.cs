@@ -24,7 +24,7 @@ namespace tordeRio
 			DateTime start = System.DateTime.Now;
 			tordeRio.com.amazon.soap.AmazonSearchService amazonSearchService = new tordeRio.com.amazon.soap.AmazonSearchService();
             tordeRio.com.amazon.soap.KeywordRequest KeywordReq = new tordeRio.com.amazon.soap.KeywordRequest();
-            tordeRio.com.amazon.soap.ProductInfo pi=new tordeRio.com.amazon.soap.ProductInfo();
+            tordeRio.com.amazon.soap.ProductInfo pi;
 			KeywordReq.devtag="YOUR_AMAZON_DEVTAG";
             KeywordReq.keyword="The Beatles Abbey Road";
             KeywordReq.mode="Popular Music";
@@ -157,7 +157,7 @@ namespace tordeRio
         public static bool GetExtendedArtFromAmazon(string sArtist, string sAlbum, string artist, string album, string number)
 		{
 			tordeRio.com.amazon.soap.AmazonSearchService	amazonSearchService = new tordeRio.com.amazon.soap.AmazonSearchService();
-            tordeRio.com.amazon.soap.ProductInfo pi = new tordeRio.com.amazon.soap.ProductInfo();
+            tordeRio.com.amazon.soap.ProductInfo pi;
             string albumartLocationTemp = Application.StartupPath + @"\Images\Temp\";
             bool result=false;
             int total=0;
