@@ -13,9 +13,9 @@ namespace tordeRio
 		{}
 
 		/// <summary>
-		/// Blocks for about one second after the search returns: 5000 * 40000 ticks is 200,000,000
-		/// ticks of 100 ns, which is 20 seconds, but the loop returns at once when the search gave
-		/// a non-null result, so it only spins out the full time when pi is null.
+		/// Returns true as soon as the search gives a result. 5000 * 40000 ticks is 200,000,000
+		/// ticks of 100 ns, which is 20 seconds: only when pi is null does the loop spin out that
+		/// time and return false.
 		/// </summary>
 		public static bool CheckAmazonConnection()
 		{
