@@ -28,8 +28,8 @@ namespace tordeRio
 		{
 			try 
 			{
-				int lastTildePos = covertag.IndexOf("~");
-				string resultStr = covertag.Substring(0, lastTildePos);
+				int tildePos = covertag.IndexOf("~");
+				string resultStr = covertag.Substring(0, tildePos);
 
 				return FileNameOriginal(resultStr);
 			} 
@@ -48,10 +48,10 @@ namespace tordeRio
 		{
 			try
 			{
-				int startTildePos = covertag.IndexOf("~") + 1;
-				int endTildePos = covertag.IndexOf(".jpg");
+				int albumStartPos = covertag.IndexOf("~") + 1;
+				int jpgPos = covertag.IndexOf(".jpg");
 			
-				string resultStr = covertag.Substring(startTildePos, (endTildePos - startTildePos));
+				string resultStr = covertag.Substring(albumStartPos, (jpgPos - albumStartPos));
 
 				return FileNameOriginal(resultStr);
 			} 
@@ -208,8 +208,8 @@ namespace tordeRio
 		public static string toUTF8(string inString)
 		{
 			System.Text.Encoding utf8 = System.Text.Encoding.UTF8;
-			System.Text.Encoding iso_8859_1 = System.Text.Encoding.GetEncoding(1252);
-			byte[] bytesIn = iso_8859_1.GetBytes(inString);
+			System.Text.Encoding windows1252 = System.Text.Encoding.GetEncoding(1252);
+			byte[] bytesIn = windows1252.GetBytes(inString);
 			string strOut = utf8.GetString(bytesIn);
 
 			return strOut;
