@@ -504,7 +504,7 @@ namespace tordeRio
 			{
 				strSQL = "Album='" + SQLSafe(thisAlbum) + "'";
 			} 
-			else if ((thisAlbum == "")) 
+			else if (thisAlbum == "") 
 			{
 				strSQL = "Artist='" + SQLSafe(thisArtist) + "'";
 			} 
@@ -609,7 +609,7 @@ namespace tordeRio
 		{
 			this.pnlMain.Controls.Clear();
 
-			if ((picCovers != null)) 
+			if (picCovers != null) 
 			{
 				for (int i = 0; i < picCovers.Length; i++) 
 				{
@@ -643,9 +643,7 @@ namespace tordeRio
 				picCovers[i].Height = picSize;
 				picCovers[i].SizeMode = PictureBoxSizeMode.StretchImage;
 
-				string[] arrTag = new string[3];
-
-				arrTag = (string[]) CoverHelpers.alTempPicFound[i];
+				string[] arrTag = (string[]) CoverHelpers.alTempPicFound[i];
 
 				picCovers[i].Image = CoverHelpers.GetImageFromFile(Application.StartupPath + @"\Images\Temp\" + arrTag[0]);
 				// The Select menu uses this file name to know which temp file to copy.
