@@ -12,11 +12,11 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs, run with the search service stand-in (stubs/start) on its address in App.config.
-/// Under the test host the program's folder (Application.StartupPath) is the host's own: each test
-/// writes its library there and removes it with the covers afterwards.
+/// The program's uses, run with the search service stand-in (stubs/start) on its address in
+/// App.config. Under the test host the program's folder (Application.StartupPath) is the host's
+/// own: each test writes its library there and removes it with the covers afterwards.
 /// </summary>
-public class JobTests : IDisposable
+public class ProgramTests : IDisposable
 {
 	static string InProgramFolder(string name)
 	{
