@@ -216,10 +216,9 @@ namespace tordeRio
 						
 						// A new WebClient is created for each product and is never disposed.
 						WebClient c = new WebClient();
+						string strArtistAlbumLargeJpeg = albumartLocationTemp + CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg");
 						try
 						{
-							string strArtistAlbumLargeJpeg = albumartLocationTemp + CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg");
-
 							// A temp file left over from an earlier run under the current counter
 							// value is reused instead of being downloaded again.
 							if (File.Exists( strArtistAlbumLargeJpeg) && checkImage(strArtistAlbumLargeJpeg))
@@ -282,7 +281,7 @@ namespace tordeRio
 							Console.Error.WriteLine("An error occured while attempting to download images for Artist " + sArtist + "\nError:"+ex.Message);
 							// One failed download or image check skips this product: what it left
 							// under the current file name goes, and the next product takes that name.
-							File.Delete(albumartLocationTemp + CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"));
+							File.Delete(strArtistAlbumLargeJpeg);
 						}
                     }
                 }
@@ -333,10 +332,9 @@ namespace tordeRio
                     {
 						
 						WebClient c = new WebClient();
+						string strArtistAlbumLargeJpeg = albumartLocationTemp + CoverHelpers.FileNameSafe(artist +"~"+ album+"~"+total.ToString()+".jpg");
 						try
 						{
-							string strArtistAlbumLargeJpeg = albumartLocationTemp + CoverHelpers.FileNameSafe(artist +"~"+ album+"~"+total.ToString()+".jpg");
-
 							if (File.Exists( strArtistAlbumLargeJpeg) && checkImage(strArtistAlbumLargeJpeg))
 							{
                                 string[] foundPix = { CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"), pi.Details[i].Artists[0], pi.Details[i].ProductName };
@@ -397,7 +395,7 @@ namespace tordeRio
 						catch(Exception ex)
 						{
 							Console.Error.WriteLine("An error occured while attempting to download images for Album " + sAlbum + "\nError:"+ex.Message);
-							File.Delete(albumartLocationTemp + CoverHelpers.FileNameSafe(artist + "~" + album + "~" + total.ToString() + ".jpg"));
+							File.Delete(strArtistAlbumLargeJpeg);
 						}
                     }
                 }
